@@ -281,7 +281,7 @@ public class CardsManager : MonoBehaviour
             
         if(currentLoader.m_generatedAudioClip !=null)
         {
-            MusicManager.instance.name = GetBackgroundMusicPath();
+            MusicManager.instance.currentName = GetBackgroundMusicPath();
             MusicManager.instance.PlayMusic(currentLoader.m_generatedAudioClip);
         }
         Destroy(currentLoader);
@@ -328,10 +328,8 @@ public class CardsManager : MonoBehaviour
                 // if it's a card
                 if (lineInfos[0] == CARD_ID)
                 {
-                    // The tag field is read at index 9, so a line with exactly 9 fields passes
-                    // this check and then fails on that read; give every card line a tag field,
-                    // even empty.
-                    if (lineInfos.Length >= 9)
+                    // The tag field is read at index 9, so a card line needs ten fields.
+                    if (lineInfos.Length >= 10)
                     {
                         Card newCard = new Card();
                         int tempInt = -1;

@@ -74,14 +74,14 @@ public class GaugeManager : MonoBehaviour
             m_gaugeImage.color = m_bonusColor;
         }
 
-        // Speed is in full transitions per second; the last step may stop short of m_endValue by
-        // up to one frame's increment.
+        // Speed is in full transitions per second; the fill ends exactly at m_endValue.
         while (lerpValue < 1)
         {
             m_gaugeImage.fillAmount = Mathf.Lerp(m_startValue, m_endValue, lerpValue);
             lerpValue += Time.deltaTime * m_gaugeSpeed;
             yield return null;
         }
+        m_gaugeImage.fillAmount = m_endValue;
         // Back to normal color
         m_gaugeImage.color = Color.white;
 
