@@ -170,14 +170,14 @@ public static class Program
         AUtoLoadTxtFromSA title = NewText("Title", null, "Cards").gameObject.AddComponent<AUtoLoadTxtFromSA>();
         title.m_directory = "Menu";
         title.m_txtName = "title.txt";
-        Image logo = NewImage("Logo", null);
+        Image logo = NewImage("Logo");
         AutoLoadImgFromSA logoLoader = logo.gameObject.AddComponent<AutoLoadImgFromSA>();
         logoLoader.m_directory = "Menu";
         logoLoader.m_imageName = "logo.png";
         logo.gameObject.AddComponent<AutoUpDown>();
         CopySprite copySprite = new GameObject("LogoCopier").AddComponent<CopySprite>();
         Set(copySprite, "m_source", logo);
-        Set(copySprite, "m_dest", NewImage("FooterLogo", null));
+        Set(copySprite, "m_dest", NewImage("FooterLogo"));
 
         DecksListMain decksList = new GameObject("DecksList").AddComponent<DecksListMain>();
         decksList.transition = transition;
@@ -216,13 +216,13 @@ public static class Program
         transition.gameObject.SetActive(false);
 
         CardsManager cardsManager = new GameObject("CardsManager").AddComponent<CardsManager>();
-        cardsManager.m_backgroundImage = NewImage("Background", null);
+        cardsManager.m_backgroundImage = NewImage("Background");
         cardsManager.m_transition = transition;
         cardsManager.m_sceneToGoBack = "Menu";
         cardsManager.m_timeToSwitchScene = 3f;
         for (int i = 1; i <= 2; i++)
         {
-            Image gaugeImage = NewImage("Gauge" + i, null);
+            Image gaugeImage = NewImage("Gauge" + i);
             gaugeImage.fillAmount = 0.5f;
             gaugeImage.gameObject.SetActive(false);
             GaugeManager gauge = gaugeImage.gameObject.AddComponent<GaugeManager>();
@@ -236,9 +236,9 @@ public static class Program
 
         ForceBackCardSprite pile = new GameObject("PileCopier").AddComponent<ForceBackCardSprite>();
         Set(pile, "m_cardManager", cardsManager);
-        Set(pile, "m_cardDisplayImg", NewImage("Pile", null));
+        Set(pile, "m_cardDisplayImg", NewImage("Pile"));
 
-        Image cardImage = NewImage("Card", null);
+        Image cardImage = NewImage("Card");
         GameObject mainTextPanel = new GameObject("MainTextPanel");
         mainTextPanel.transform.parent = cardImage.transform;
         m_card = cardImage.gameObject.AddComponent<CardInteractionBehavior>();
@@ -270,7 +270,7 @@ public static class Program
 
     private static TransitionManager NewCover()
     {
-        Image cover = NewImage("Cover", null);
+        Image cover = NewImage("Cover");
         cover.color = new Color(0f, 0f, 0f, 1f);
         TransitionManager transition = cover.gameObject.AddComponent<TransitionManager>();
         Set(transition, "m_cover", cover);
@@ -278,11 +278,9 @@ public static class Program
         return transition;
     }
 
-    private static Image NewImage(string name, GameObject parent)
+    private static Image NewImage(string name)
     {
-        GameObject imageObject = new GameObject(name);
-        imageObject.transform.parent = parent != null ? parent.transform : null;
-        return imageObject.AddComponent<Image>();
+        return new GameObject(name).AddComponent<Image>();
     }
 
     private static Text NewText(string name, GameObject parent, string text)

@@ -29,6 +29,7 @@ namespace UnityEngine
             return !(a == b);
         }
 
+        // The base's equality, declared because == is.
         public override bool Equals(object other)
         {
             return base.Equals(other);
