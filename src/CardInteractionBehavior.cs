@@ -179,7 +179,8 @@ public class CardInteractionBehavior : MonoBehaviour, IPointerDownHandler, IPoin
 
         float yAngleBetween180 = from360toBetween180(m_RT.rotation.eulerAngles.y);
 
-        // Exact comparison is reliable because the angle is clamped to exactly -90 each frame.
+        // Exact comparison is reliable because the loop follows the clamped goal angle itself, not
+        // the angle read back from the rotation, which float rounding can leave just off -90.
         while (yAngleBetween180 != -90f) 
         {
             float goalAngle = yAngleBetween180 - m_cardTurnSpeed * Time.deltaTime;
@@ -192,7 +193,7 @@ public class CardInteractionBehavior : MonoBehaviour, IPointerDownHandler, IPoin
             newQ = Quaternion.Euler(0, goalAngle, 0);
             m_RT.rotation = newQ;
 
-            yAngleBetween180 = from360toBetween180(m_RT.rotation.eulerAngles.y);
+            yAngleBetween180 = goalAngle;
 
             yield return null;
         }
@@ -220,7 +221,7 @@ public class CardInteractionBehavior : MonoBehaviour, IPointerDownHandler, IPoin
             newQ = Quaternion.Euler(0, goalAngle, 0);
             m_RT.rotation = newQ;
 
-            yAngleBetween180 = from360toBetween180(m_RT.rotation.eulerAngles.y);
+            yAngleBetween180 = goalAngle;
 
             yield return null;
         }

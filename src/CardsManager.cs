@@ -307,6 +307,7 @@ public class CardsManager : MonoBehaviour
             yield return null;
         }
         MemoryStream mS = new MemoryStream(deckWWW.bytes);
+        deckWWW.Dispose();
         // Deck files are read as Latin-1; the last argument lets a byte order mark in the file
         // override that.
         StreamReader deckFileSR = new StreamReader(mS, System.Text.Encoding.GetEncoding("iso-8859-1"), true);
@@ -328,7 +329,12 @@ public class CardsManager : MonoBehaviour
                 // if it's a card
                 if (lineInfos[0] == CARD_ID)
                 {
-                    // The tag field is read at index 9, so a card line needs ten fields.
+                    // The tag field is read at index 9; a card line that leaves it out gets an
+                    // empty one.
+                    if (lineInfos.Length == 9)
+                    {
+                        lineInfos = (unTrimmedLine + ";").Split(';');
+                    }
                     if (lineInfos.Length >= 10)
                     {
                         Card newCard = new Card();
@@ -455,6 +461,7 @@ public class CardsManager : MonoBehaviour
             // Yields once per line, so a deck of N lines takes at least N frames to read.
             yield return null;
         }
+        deckFileSR.Dispose();
 
         // SelectFirstCard
         yield return null;

@@ -71,6 +71,7 @@ public class DecksListMain : MonoBehaviour
             yield return null;
         }
         MemoryStream mS = new MemoryStream(deckWWW.bytes);
+        deckWWW.Dispose();
         // Same Latin-1 reading as the deck file, with byte order mark detection.
         StreamReader decksListSR = new StreamReader(mS, System.Text.Encoding.GetEncoding("iso-8859-1"), true);
 

@@ -69,6 +69,7 @@ public class FileToMedia : MonoBehaviour
                 m_generatedSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100.0f);
 
             }
+            spriteWWW.Dispose();
 
         }
         m_mediaIsLoaded = true;
@@ -125,6 +126,7 @@ public class FileToMedia : MonoBehaviour
                 m_generatedText = textWWW.text;
 
             }
+            textWWW.Dispose();
         }
         m_mediaIsLoaded = true;
         yield return null;

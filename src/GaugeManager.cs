@@ -41,16 +41,16 @@ public class GaugeManager : MonoBehaviour
         // update Start value
         m_startValue = m_gaugeImage.fillAmount;
         // Influences are percent points: fill 0.5 with +30 gives 0.8, with -70 gives 0 after
-        // clamping.
-        m_endValue = m_gaugeImage.fillAmount + value/100.0f;
+        // clamping. While an update still runs, the change adds to its target, not to the fill.
+        m_endValue = (m_isGaugeUpdateCoroutineProcessing ? m_endValue : m_gaugeImage.fillAmount) + value/100.0f;
         if(m_endValue < 0.0f){
             m_endValue = 0.0f;
         } else if (m_endValue > 1.0f)
         {
             m_endValue = 1.0f;
         }
-        // A new update while one runs starts a second coroutine; both write the fill until they
-        // finish.
+        // A new update while one runs replaces it, so only one coroutine writes the fill.
+        StopAllCoroutines();
         StartCoroutine(UpdateGaugeValueCoroutine());
     }
 

@@ -123,6 +123,14 @@ public class JobTests
         string settled = screen.Substring(dragging.Length);
         Assert.Contains("Gauge1: [food.png] fill 0.60\n", settled);
         Assert.Contains("Card: [path.png]\nCard: plays Decks/Forest/Draw.wav\nMainText: \"The path splits in two.\"", settled);
+
+        // A slower gauge still moving at the next answer goes on, one update alone, to the sum of both.
+        PlayDeck("GAUGE;g\nCARD;a;A;L;R;20;;;;FIRST\nCARD;b;B;L;R;20;;;;\nCARD;c;C;L;R;20;;;;");
+        typeof(GaugeManager).GetField("m_gaugeSpeed", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Object.FindObjectsOfType<GaugeManager>()[0], 0.2f);
+        Program.Command("left");
+        Program.Command("left");
+        Assert.Contains("Gauge1: [] fill 0.84 tinted\n", Program.Command("wait"));
+        Assert.Contains("Gauge1: [] fill 0.90\n", Program.Command("wait"));
     }
 
     [Fact]

@@ -13,13 +13,14 @@ public class RuleTests
     {
         CardsManager cards = JobTests.PlayDeck("# a comment;CARD;x\nGAUGE;g\nGAUGE;h\n" +
             "CARD;first;First;Left;Right;5 x -3;;2;;FIRST UNIQUE\n" +
-            "CARD;short;Short;L;R;;;;\n" +
+            "CARD;short;Short;L;R;;;\n" +
             "CARD;next;Next;L;R;;;;;NEXTOF\n" +
             "CARD;win;Win;L;R;;;;;WIN\n" +
             "CARD;low;Low;L;R;;;;;LOSELOW2\n" +
             "CARD;high;High;L;R;;;;;LOSEHIGH1\n" +
-            "CARD;skip;Skip;L;R;;;;;;SKIP;-4");
-        Assert.Equal(new[] { "first", "next", "win", "low", "high", "skip" }, cards.m_cardsList.ConvertAll(c => c.fileName));
+            "CARD;skip;Skip;L;R;;;;;;SKIP;-4\n" +
+            "CARD;untagged;Untagged;L;R;;;;");
+        Assert.Equal(new[] { "first", "next", "win", "low", "high", "skip", "untagged" }, cards.m_cardsList.ConvertAll(c => c.fileName));
 
         Card first = cards.m_cardsList[0];
         Assert.True(first.mustBeFirst && first.IsUnique && !first.CannotBeRandomlyDraw);

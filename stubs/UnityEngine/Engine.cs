@@ -42,7 +42,8 @@ namespace UnityEngine
 
             foreach (Coroutine coroutine in s_coroutines.ToList())
             {
-                if (coroutine.m_owner.m_destroyed || !Step(coroutine))
+                // One stopped earlier in this frame is not resumed.
+                if (!s_coroutines.Contains(coroutine) || coroutine.m_owner.m_destroyed || !Step(coroutine))
                     s_coroutines.Remove(coroutine);
             }
 

@@ -8,9 +8,10 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
     /// <summary>
-    /// Reads the whole file at once, so it is done as soon as it is made.
+    /// Reads the whole file at once, so it is done as soon as it is made, and holds nothing to
+    /// release.
     /// </summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         /// <summary>
         /// The file that each byte array came from, so that a texture made from it is named after it.
@@ -47,6 +48,10 @@ namespace UnityEngine
         public AudioClip GetAudioClip(bool threeD, bool stream)
         {
             return new AudioClip();
+        }
+
+        public void Dispose()
+        {
         }
     }
 

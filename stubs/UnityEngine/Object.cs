@@ -169,6 +169,11 @@ namespace UnityEngine
                 Engine.s_coroutines.Add(coroutine);
             return coroutine;
         }
+
+        public void StopAllCoroutines()
+        {
+            Engine.s_coroutines.RemoveAll(coroutine => ReferenceEquals(coroutine.m_owner, this));
+        }
     }
 
     public class Coroutine
