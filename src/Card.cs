@@ -16,7 +16,7 @@ public class Card {
     /// <summary>
     /// Offset marking that the next card is drawn at random, not reached by a fixed offset.
     /// </summary>
-    public static readonly int RANDOM_NEXT_CARD = 2147483647;
+    public static readonly int RANDOM_NEXT_CARD = int.MaxValue;
     public bool IsWinCard = false;
     public bool CanBeSkipped = false;
     public bool IsLoseLowCard = false;
