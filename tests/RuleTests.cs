@@ -4,14 +4,14 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on, on decks of the tests' own.
+/// The rules that the features rest on, on decks of the tests' own.
 /// </summary>
 public class RuleTests
 {
     [Fact]
     public void DeckFile_ReadsEveryTagAndSkipsCommentsAndShortCardLines()
     {
-        CardsManager cards = JobTests.PlayDeck("# a comment;CARD;x\nGAUGE;g\nGAUGE;h\n" +
+        CardsManager cards = FeatureTests.PlayDeck("# a comment;CARD;x\nGAUGE;g\nGAUGE;h\n" +
             "CARD;first;First;Left;Right;5 x -3;;2;;FIRST UNIQUE\n" +
             "CARD;short;Short;L;R;;;\n" +
             "CARD;next;Next;L;R;;;;;NEXTOF\n" +
@@ -41,7 +41,7 @@ public class RuleTests
     [Fact]
     public void NextCard_ComesAtRandomByOffsetAndNotAtAllWhenNoneIsLeft()
     {
-        CardsManager cards = JobTests.PlayDeck("GAUGE;g\nCARD;start;Start;L;R;;;1;;\n" +
+        CardsManager cards = FeatureTests.PlayDeck("GAUGE;g\nCARD;start;Start;L;R;;;1;;\n" +
             "CARD;hidden;Hidden;L;R;;;;;NEXTOF;SKIP\nCARD;last;Last;L;R;;;;;NEXTOF");
         Assert.Contains("MainText: \"Start\"", Program.ShowScreen());
         Assert.Contains("MainText: \"Hidden\"", Program.Command("left"));
@@ -55,7 +55,7 @@ public class RuleTests
     [Fact]
     public void Gauges_ClampToTheirLimitsAndTheGameGoesOnWithoutALoseCard()
     {
-        CardsManager cards = JobTests.PlayDeck("GAUGE;g\nGAUGE;h\nCARD;a;A;L;R;80 -80;;;;FIRST\nCARD;b;B;L;R;;;;;");
+        CardsManager cards = FeatureTests.PlayDeck("GAUGE;g\nGAUGE;h\nCARD;a;A;L;R;80 -80;;;;FIRST\nCARD;b;B;L;R;;;;;");
         string screen = Program.Command("left");
         Assert.Contains("Gauge1: [] fill 1.00\nGauge2: [] fill 0.00\n", screen);
         Assert.Contains("MainText: \"B\"", screen);
@@ -65,7 +65,7 @@ public class RuleTests
     [Fact]
     public void DecksList_LocksAnLDeckUntilItsFlagIsSetAndCountsUnlockIndexesPerButton()
     {
-        string root = JobTests.TestAssets("");
+        string root = FeatureTests.TestAssets("");
         File.WriteAllText(Path.Combine(root, "Decks", "DecksList.csv"), "# a comment;L\nOnly\nA;L\nB;L\nC;U");
         Program.Start(root);
         PlayerPrefs.SetString("unlocked2", "");

@@ -10,9 +10,9 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of ../shared/JOBS.md, driven through the example's scenes and commands.
+/// One test a feature of the game, driven through the example's scenes and commands.
 /// </summary>
-public class JobTests
+public class FeatureTests
 {
     /// <summary>
     /// A StreamingAssets folder of the test's own, holding the deck "T" with this Deck.csv, the
